@@ -590,6 +590,11 @@ namespace FilterSample
 						m_createDir = true;
 					}
 
+					else if (args[i].ToLower() == "-nd")
+					{
+						m_createDir = false;
+					}
+
 					else if (args[i].ToLower() == "-nh")
 					{
 						m_excludeMailHeader = true;
