@@ -195,10 +195,11 @@ namespace Autonomy.API.Filter
 
         private long OpenDocument(byte[] data, string name, ExtractOpenDocConfig config)
         {
-            if (GetFormat(data).DocumentFormat != ZIP)
+            DocFormatInfo info = GetFormat(data);
+            if (info.DocumentFormat != ZIP)
                 throw new FilterException(name + " is not a ZIP archive, the only container the stand-in extracts.", FilterException.NOT_A_CONTAINER);
 
-            ExtractDocument document = new ExtractDocument { Archive = new ZipArchive(new MemoryStream(data)), DocFormatInfo = GetFormat(data), Config = config };
+            ExtractDocument document = new ExtractDocument { Archive = new ZipArchive(new MemoryStream(data)), DocFormatInfo = info, Config = config };
             document.SubFileNames = document.Archive.Entries.Select(entry => entry.FullName).ToList();
             if (config.CreateRootNode)
                 document.SubFileNames.Insert(0, name);
