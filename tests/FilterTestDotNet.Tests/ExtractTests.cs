@@ -6,7 +6,7 @@ namespace FilterTestDotNet.Tests
 {
     public class ExtractTests : ProgramTest
     {
-        // outer.zip holds docs/readme.txt and inner.zip, which holds deep.txt
+        // outer.zip holds docs/readme.txt, inner.zip, which holds deep.txt, and the folder empty/
         private string WriteNestedZip()
         {
             MemoryStream inner = new MemoryStream();
@@ -20,6 +20,7 @@ namespace FilterTestDotNet.Tests
                     writer.Write("hello");
                 using (Stream stream = archive.CreateEntry("inner.zip").Open())
                     stream.Write(inner.ToArray());
+                archive.CreateEntry("empty/");
             }
             return PathOf("outer.zip");
         }
@@ -32,9 +33,9 @@ namespace FilterTestDotNet.Tests
             Assert.Equal("hello", File.ReadAllText(PathOf("out/docs/readme.txt")));
             Assert.Equal("nested", File.ReadAllText(PathOf("out/deep.txt")));
             string log = File.ReadAllText(PathOf("log.txt"));
-            Assert.Contains("number of sub files: 2\n", log);
+            Assert.Contains("number of sub files: 3\n", log);
             Assert.Contains("Extract sub file  : docs/readme.txt\n", log);
-            Assert.Contains("Extract sub file  : deep.txt\n", log);
+            Assert.Equal(2, log.Split("Extract sub file  : deep.txt\n").Length);
             Assert.Contains("Metadata of docs/readme.txt>>>", log);
             Assert.Contains("META Name: Size\n5", log);
             Assert.Contains("Extraction is done!", console);
@@ -67,6 +68,9 @@ namespace FilterTestDotNet.Tests
 
             Assert.Contains("is not a ZIP archive", console);
             Assert.EndsWith("Extraction is done!\n", console);
+
+            Assert.Contains("Invalid command line option!", Run("-ex", "-lg", PathOf("in.txt"), m_dir + "/"));
+            Assert.Equal("text", File.ReadAllText(PathOf("in.txt")));
         }
     }
 }

@@ -96,10 +96,15 @@ namespace FilterTestDotNet.Tests
         }
 
         [Fact]
-        public void NoArgumentsPrintsUsageAndAnUnknownOptionIsRefused()
+        public void NoArgumentsPrintsUsageAndAnUnknownOptionOrAMissingValueIsRefused()
         {
             Assert.Contains("Command for FilterFiletoFile:", Run());
             Assert.Contains("Invalid command line option!", Run("-ft2", "-zz", PathOf("in.txt"), PathOf("out.txt")));
+
+            File.WriteAllText(PathOf("in.txt"), "text");
+            Assert.Contains("Invalid command line option!", Run("-ft1", "-i", PathOf("in.txt"), PathOf("out.txt")));
+            Assert.Contains("Invalid command line option!", Run("-ft2", "-i", PathOf("in.txt"), PathOf("out.txt")));
+            Assert.Equal("text", File.ReadAllText(PathOf("in.txt")));
         }
 
         [Fact]

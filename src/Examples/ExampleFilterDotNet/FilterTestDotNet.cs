@@ -366,6 +366,7 @@ namespace FilterSample
 						}
 
 						// do the extraction of the sub file
+						subFileExtractInfo = null;
 						if (!subFileInfo.Folder)
 						{
 							subFileExtractInfo =
@@ -527,7 +528,8 @@ namespace FilterSample
 				// you can specify where an extracted file should go at the moment of extraction
 				//
 				m_extractDir = args[args.Length - 1];
-				for (int i = 1; (i < (args.Length - 2) && isValid); i++)
+				int i;
+				for (i = 1; (i < (args.Length - 2) && isValid); i++)
 				{
 					if (args[i].ToLower() == "-ed")
 					{
@@ -633,6 +635,11 @@ namespace FilterSample
                         isValid = false;
                     } // end of the for checks
                 }
+				if (i > args.Length - 2)
+				{
+					Console.WriteLine("Invalid command line option!");
+					isValid = false;
+				}
 			}
 
 			return isValid;

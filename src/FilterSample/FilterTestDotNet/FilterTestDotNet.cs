@@ -430,7 +430,8 @@ namespace FilterSample
                 m_outFile = args[args.Length - 1];
                 m_inFile = args[args.Length - 2];
 
-                for (int i = 1; (i <= (args.Length - 3)) && ret == true; i++)
+                int i;
+                for (i = 1; (i <= (args.Length - 3)) && ret == true; i++)
                 {
                     if (args[i].ToLower() == "-i")
                     {
@@ -479,6 +480,12 @@ namespace FilterSample
                         ret = false;
                     }
                 }
+                if (i > args.Length - 2)
+                {
+                    Console.WriteLine("Invalid command line option!");
+                    printFT2Usage();
+                    ret = false;
+                }
             }
 
             return ret;
@@ -499,7 +506,8 @@ namespace FilterSample
                 m_outFile = args[args.Length - 1];
                 m_inFile = args[args.Length - 2];
 
-                for (int i = 1; (i <= (args.Length - 3)) && ret == true; i++)
+                int i;
+                for (i = 1; (i <= (args.Length - 3)) && ret == true; i++)
                 {
                     if (args[i].ToLower() == "-sc")
                     {
@@ -608,6 +616,12 @@ namespace FilterSample
                         printUsage();
                         ret = false;
                     }
+                }
+                if (i > args.Length - 2)
+                {
+                    Console.WriteLine("Invalid command line option!");
+                    printUsage();
+                    ret = false;
                 }
             }
 
