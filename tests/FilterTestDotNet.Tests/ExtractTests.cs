@@ -53,6 +53,7 @@ namespace FilterTestDotNet.Tests
         [Fact]
         public void StreamInputAndOutputAreWrittenByTheProgram()
         {
+            File.WriteAllText(PathOf("readme.txt"), "an older, longer file");
             Run("-ex", "-is", "-os", "-ip", WriteNestedZip(), m_dir + "/");
 
             Assert.Equal("hello", File.ReadAllText(PathOf("readme.txt")));

@@ -451,7 +451,7 @@ namespace FilterSample
 
 							if (!string.IsNullOrEmpty(strFileName) && strFileName != "." && strFileName != "..")
 							{
-								FileStream fileStream = new FileStream(m_extractDir + strFileName, FileMode.OpenOrCreate, FileAccess.Write);
+								FileStream fileStream = new FileStream(m_extractDir + strFileName, FileMode.Create, FileAccess.Write);
 								BinaryWriter strWriter = new BinaryWriter(fileStream);
 								strWriter.Write(pFileBuffer, 0, (int)outputStream.Length);
 								strWriter.Flush();
