@@ -49,7 +49,7 @@ namespace FilterSample
 
             try
             {
-                if (!ProcessFT2Command(args))
+                if (!ProcessFT1Command(args))
                     return;
 
                 Console.WriteLine("*** filtering file to file ***");
@@ -492,7 +492,7 @@ namespace FilterSample
         }
 
 
-        private bool ProcessFT2Command(string[] args)
+        private bool ProcessFT1Command(string[] args)
         { 
             bool ret = true;
 
