@@ -265,7 +265,7 @@ namespace FilterSample
 			}
 			else
 			{
-				int numSubFiles = (int)mainFileInfo.NumSubFiles;
+				int numSubFiles = mainFileInfo.NumSubFiles;
 				if (null != m_logStreamWriter)
 				{
 					m_logStreamWriter.Write("\n\n\nInformation on main "

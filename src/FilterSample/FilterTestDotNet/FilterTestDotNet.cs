@@ -201,7 +201,6 @@ namespace FilterSample
                     writer.Close();
                     stm.Close();
 
-                    string contentStr = System.Text.Encoding.ASCII.GetString(Buffer);
                     memStm.Close();
                 }
                 else
@@ -266,7 +265,6 @@ namespace FilterSample
                     writer.Close();
                     stm.Close();
 
-                    string contentStr = System.Text.Encoding.ASCII.GetString(Buffer);
                     outStream.Close();
                 }
                 else
@@ -394,7 +392,6 @@ namespace FilterSample
 
             FileStream stm = new FileStream(m_summaryFile, FileMode.Create, FileAccess.Write);
             StreamWriter writer = new StreamWriter(stm);
-            string OutCharSet = objFilter.TargetCharSet;
 
             foreach (SummaryInfoElement element in summaryInfo)
             {
